@@ -1,0 +1,20 @@
+using UnityEngine;
+
+namespace LuaFramework {
+    /// <summary>
+    /// Gives each behaviour the facade and the managers it holds.
+    /// </summary>
+    public class Base : MonoBehaviour {
+        protected Facade facade {
+            get { return Facade.Instance; }
+        }
+
+        protected ResourceManager ResManager {
+            get { return facade.GetManager<ResourceManager>(); }
+        }
+
+        protected LuaManager LuaManager {
+            get { return facade.GetManager<LuaManager>(); }
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace LuaFramework {
+    public class Manager : Base {
+    }
+}
