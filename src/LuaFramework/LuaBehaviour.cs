@@ -593,7 +593,7 @@ namespace LuaFramework {
         }
         //删除UIWrapScrollView中的单个Item
         public void DeleteWrapScrollItem(GameObject go) {
-            UIWrapScrollView uiWrapContent = go.GetComponent<UIWrapScrollView>();
+            UIWrapScrollView uiWrapContent = go.GetComponentInParent<UIWrapScrollView>();
             if (uiWrapContent != null) {
                 uiWrapContent.DelteItem(go.transform);
             }

@@ -76,6 +76,7 @@ public class UIAtlas : MonoBehaviour {
 public class UISprite : UIWidget {
     public UIAtlas atlas;
     public string spriteName;
+    public float fillAmount = 1;
 
     public override Material material {
         get { return customMaterial != null ? customMaterial : (atlas != null ? atlas.spriteMaterial : null); }

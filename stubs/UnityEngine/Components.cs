@@ -1,4 +1,4 @@
-// Stand-ins for Unity's LineRenderer, Animator and script attributes (Unity is not here): each
+// Stand-ins for Unity's LineRenderer, Animator, ParticleSystem and script attributes (Unity is not here): each
 // keeps the state it is given; nothing is drawn or animated.
 using System;
 
@@ -44,6 +44,14 @@ namespace UnityEngine {
 
         public bool IsName(string name) {
             return state == name;
+        }
+    }
+
+    public class ParticleSystem : Component {
+        public bool isPlaying { get; private set; }
+
+        public void Play() {
+            isPlaying = true;
         }
     }
 

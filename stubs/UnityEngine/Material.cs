@@ -48,6 +48,14 @@ namespace UnityEngine {
             this.width = width;
             this.height = height;
         }
+
+        // Takes the size from PNG bytes; other image data is not read.
+        public bool LoadImage(byte[] data) {
+            if (data == null || data.Length < 24 || data[0] != 0x89 || data[1] != (byte)'P') return false;
+            width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+            height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+            return true;
+        }
     }
 
     public struct Bounds {

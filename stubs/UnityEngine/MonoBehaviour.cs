@@ -22,6 +22,10 @@ namespace UnityEngine {
             return c;
         }
 
+        public void StopAllCoroutines() {
+            Host.coroutines.RemoveAll(c => c.owner == this);
+        }
+
         public void Invoke(string methodName, float time) {
             Host.invokes.Add(new Host.Invocation { target = this, method = methodName, due = Time.time + time });
         }

@@ -68,12 +68,9 @@ public class ResourceTests : System.IDisposable {
 
     [Fact]
     public void PreloadLoadsBothViewsThenCallsBackOnce() {
-        TestData.Bundle(Util.DataPath + "lua/lua.res", "Probe.lua",
+        LuaManager lua = TestData.StartLua(go, "Probe",
             "Probe = { count = 0 }\nfunction Probe.Callback() return function() Probe.count = Probe.count + 1 end end\nfunction Probe.Count() return Probe.count end");
-        LuaManager lua = TestData.Join<LuaManager>(go);
-        lua.InitStart();
-        lua.DoFile("Probe");
-        resMgr.Preload((LuaFunction)Util.CallMethod("Probe", "Callback")[0]);
+        resMgr.Preload(TestData.Fn("Probe", "Callback"));
         Host.Step(5);
         Assert.Equal(1.0, Util.CallMethod("Probe", "Count")[0]);
         Assert.False(Free("storeview.res") || Free("bigsmallview.res"));

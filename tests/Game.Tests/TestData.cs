@@ -28,6 +28,27 @@ static class TestData {
         }
     }
 
+    public static LuaManager StartLua(GameObject go, string module, string source) {
+        Bundle(Util.DataPath + "lua/lua.res", module + ".lua", source);
+        LuaManager lua = Join<LuaManager>(go);
+        lua.InitStart();
+        lua.DoFile(module);
+        return lua;
+    }
+
+    // The first result of a Lua call, as a function.
+    public static LuaInterface.LuaFunction Fn(string module, string func, params object[] args) {
+        return (LuaInterface.LuaFunction)Util.CallMethod(module, func, args)[0];
+    }
+
+    // Runs frames until the condition holds (loads run on other threads), for ten seconds at most.
+    public static void StepUntil(Func<bool> condition) {
+        for (int i = 0; i < 10000 && !condition(); i++) {
+            Host.Step();
+            System.Threading.Thread.Sleep(1);
+        }
+    }
+
     public static T Join<T>(GameObject go) where T : Manager {
         T manager = go.AddComponent<T>();
         Facade.Instance.AddManager(manager);

@@ -1,0 +1,46 @@
+using UnityEngine;
+
+/// <summary>
+/// Its children are item slots, one itemSize apart downward; each shows one data index below
+/// maxIndex.
+/// </summary>
+public class UIWrapScrollView : MonoBehaviour {
+    public delegate void OnInitializeItem(GameObject go, int realIndex);
+
+    public OnInitializeItem onInitializeItem;
+    public int maxIndex;
+    public float itemSize = 100;
+    private int firstIndex;
+
+    public void ResetChildPositions() {
+        firstIndex = 0;
+        for (int i = 0; i < transform.childCount; i++) {
+            transform.GetChild(i).localPosition = new Vector3(0, -i * itemSize, 0);
+        }
+        UpdateItems();
+    }
+
+    public void UpdateItems() {
+        for (int i = 0; i < transform.childCount; i++) {
+            GameObject item = transform.GetChild(i).gameObject;
+            int realIndex = firstIndex + i;
+            item.SetActive(realIndex < maxIndex);
+            if (realIndex < maxIndex && onInitializeItem != null) {
+                onInitializeItem(item, realIndex);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Removes the index the item shows; the later ones move up a slot.
+    /// </summary>
+    public void DelteItem(Transform item) {
+        for (Transform t = item; t != null; t = t.parent) {
+            if (t.parent == transform) {
+                maxIndex--;
+                UpdateItems();
+                return;
+            }
+        }
+    }
+}
