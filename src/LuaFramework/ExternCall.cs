@@ -220,7 +220,7 @@ namespace LuaFramework {
                         }
                         else {
                             Util.Log("User share success!");
-                            func.Call(result.RawResult);
+                            func.Call(FB_Success, result.RawResult);
                         }
                     });
                 }

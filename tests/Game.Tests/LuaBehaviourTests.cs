@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 public class LuaBehaviourTests : System.IDisposable {
-    const string Probe = @"
+    public const string Probe = @"
         T = { log = {} }
         function T.rec(tag)
             return function(...)

@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
@@ -47,6 +51,29 @@ static class TestData {
             Host.Step();
             System.Threading.Thread.Sleep(1);
         }
+    }
+
+    // A listener on 127.0.0.1 answering every request with answer (or status); bodies get the
+    // request bodies.
+    public static HttpListener Serve(byte[] answer, List<string> bodies, out string url, int status = 200) {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+        probe.Stop();
+        var listener = new HttpListener();
+        listener.Prefixes.Add(url);
+        listener.Start();
+        Task.Run(async () => {
+            while (listener.IsListening) {
+                HttpListenerContext ctx = await listener.GetContextAsync();
+                lock (bodies) bodies.Add(new StreamReader(ctx.Request.InputStream).ReadToEnd());
+                ctx.Response.StatusCode = status;
+                ctx.Response.ContentLength64 = answer.Length;
+                ctx.Response.OutputStream.Write(answer, 0, answer.Length);
+                ctx.Response.Close();
+            }
+        });
+        return listener;
     }
 
     public static T Join<T>(GameObject go) where T : Manager {
