@@ -1,0 +1,12 @@
+/// <summary>
+/// A rewarded video network.
+/// </summary>
+public interface IAdsVideo {
+    AdsType adsType { get; }
+
+    void LoadAds();
+
+    bool PlayAds();
+
+    void Dispose();
+}
