@@ -16,5 +16,13 @@ namespace LuaFramework {
         protected LuaManager LuaManager {
             get { return facade.GetManager<LuaManager>(); }
         }
+
+        protected ViewManager ViewManager {
+            get { return facade.GetManager<ViewManager>(); }
+        }
+
+        protected ObjectPoolManager ObjPoolManager {
+            get { return facade.GetManager<ObjectPoolManager>(); }
+        }
     }
 }

@@ -79,7 +79,7 @@ namespace LuaFramework {
         
         IEnumerator StartCreateView(string name, LuaFunction func = null) {
     
-            Transform child = parent.Find(name);
+            Transform child = Parent.Find(name);
             if (child != null) {
                 if (func != null) {
                     func.Call(child.gameObject);

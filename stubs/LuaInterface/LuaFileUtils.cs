@@ -21,6 +21,13 @@ namespace LuaInterface {
             bundles[name] = bundle;
         }
 
+        // Unloads the search bundles; the next Instance is a new one.
+        public void Dispose() {
+            foreach (AssetBundle bundle in bundles.Values) bundle.Unload(true);
+            bundles.Clear();
+            instance = null;
+        }
+
         // The file's bytes, or null when it is found nowhere.
         public virtual byte[] ReadFile(string fileName) {
             fileName = fileName.Replace('\\', '/');

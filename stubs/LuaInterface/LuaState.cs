@@ -17,6 +17,12 @@ namespace LuaInterface {
         Dictionary<string, Type> types;
 
         static LuaState() {
+            // MoonSharp takes the UnityEngine stand-in for Unity and tries Unity's own script
+            // loader, which is not here; its complaint is not shown (a loader is set at Start).
+            System.IO.TextWriter output = Console.Out;
+            Console.SetOut(System.IO.TextWriter.Null);
+            Script.WarmUp();
+            Console.SetOut(output);
             UserData.RegistrationPolicy = InteropRegistrationPolicy.Automatic;
             Script.GlobalOptions.CustomConverters.SetScriptToClrCustomConversion(DataType.Function, typeof(LuaFunction), v => new LuaFunction(v.Function));
         }
@@ -47,6 +53,7 @@ namespace LuaInterface {
         public void Dispose() {
             live.Remove(script);
             script = null;
+            LuaFileUtils.Instance.Dispose();
         }
 
         // The metatable of a namespace: an unknown name is a type or a nested namespace.

@@ -78,7 +78,6 @@ namespace UnityEngine {
         public AssetBundleRequest LoadAssetAsync(string name, Type type) {
             AssetBundleRequest request = new AssetBundleRequest();
             request.asset = LoadAsset(name, type);
-            request.isDone = true;
             return request;
         }
 
@@ -139,7 +138,11 @@ namespace UnityEngine {
     }
 
     public class AsyncOperation : YieldInstruction, IPending {
-        public bool isDone { get; internal set; }
+        internal int readyFrame;
+
+        public bool isDone {
+            get { return Host.frame >= readyFrame; }
+        }
 
         public float progress {
             get { return isDone ? 1 : 0; }

@@ -80,6 +80,13 @@ namespace UnityEngine {
             return null;
         }
 
+        public Component GetComponent(string type) {
+            foreach (Component c in components) {
+                if (c.GetType().Name == type) return c;
+            }
+            return null;
+        }
+
         public T GetComponent<T>() {
             foreach (Component c in components) {
                 if (c is T) return (T)(object)c;
@@ -123,13 +130,26 @@ namespace UnityEngine {
             if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
+        // OnDestroy reaches every behaviour of the tree before any of them is destroyed.
         internal override void DestroyNow() {
             if (destroyed) return;
-            foreach (Component c in components.ToArray()) c.DestroyNow();
-            foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyNow();
-            destroyed = true;
+            SendDestroy();
+            MarkDestroyed();
             transform.parent = null;
-            transform.destroyed = true;
+        }
+
+        void SendDestroy() {
+            foreach (Component c in components.ToArray()) {
+                MonoBehaviour mb = c as MonoBehaviour;
+                if (mb != null && mb.awoken) Host.Send(c, "OnDestroy");
+            }
+            foreach (Transform child in transform.children.ToArray()) child.gameObject.SendDestroy();
+        }
+
+        void MarkDestroyed() {
+            foreach (Component c in components) c.destroyed = true;
+            foreach (Transform child in transform.children) child.gameObject.MarkDestroyed();
+            destroyed = true;
             Host.objects.Remove(this);
         }
     }

@@ -8,6 +8,8 @@ using System.Reflection;
 namespace UnityEngine {
     public static class Host {
         public static float FrameTime = 0.02f;
+        internal static int frame;
+        static KeyCode pressed;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -23,6 +25,9 @@ namespace UnityEngine {
         public static void Step(int frames = 1) {
             for (int f = 0; f < frames; f++) {
                 Time.Advance(FrameTime);
+                frame++;
+                Input.down = pressed;
+                pressed = KeyCode.None;
                 List<MonoBehaviour> live = LiveBehaviours();
                 foreach (MonoBehaviour mb in live) {
                     if (!mb.started && mb.enabled && mb != null) {
@@ -47,6 +52,16 @@ namespace UnityEngine {
                     if (c.isDone) coroutines.Remove(c);
                 }
             }
+        }
+
+        // The key is down for the next frame.
+        public static void PressKey(KeyCode key) {
+            pressed = key;
+        }
+
+        // Sends OnApplicationPause(pause) to every behaviour, as Unity does when the app is paused or resumed.
+        public static void Pause(bool pause) {
+            foreach (MonoBehaviour mb in LiveBehaviours()) Send(mb, "OnApplicationPause", pause);
         }
 
         static List<MonoBehaviour> LiveBehaviours() {
