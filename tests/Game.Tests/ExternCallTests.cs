@@ -7,15 +7,12 @@ using UnityEngine;
 using Xunit;
 
 public class ExternCallTests : IDisposable {
-    readonly GameObject app = new GameObject("app");
-    readonly LuaManager lua;
+    readonly GameObject app = TestData.StartApp("lua/lua.res/T.lua", LuaBehaviourTests.Probe +
+        "\nExternal = { Func = T.rec('func'), WebViewResult = T.rec('web') }");
     readonly ExternCall extern_;
 
     public ExternCallTests() {
-        TestData.NewDataPath();
-        lua = TestData.StartLua(app, "T", LuaBehaviourTests.Probe +
-            "\nExternal = { Func = T.rec('func'), WebViewResult = T.rec('web') }");
-        ExternCall.Create(app);
+        Facade.Instance.GetManager<LuaManager>().DoFile("T");
         extern_ = app.GetComponent<ExternCall>();
         FB.Calls.Clear();
         AppsFlyer.Events.Clear();
@@ -23,8 +20,7 @@ public class ExternCallTests : IDisposable {
     }
 
     public void Dispose() {
-        UnityEngine.Object.Destroy(app);
-        lua.Close();
+        TestData.StopApp(app);
     }
 
     static string Log() {

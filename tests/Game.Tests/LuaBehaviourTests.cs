@@ -18,13 +18,11 @@ public class LuaBehaviourTests : System.IDisposable {
         function Panel.Awake(go) table.insert(T.log, 'awake,' .. go.name) end
         function Panel.Start() table.insert(T.log, 'start') end";
 
-    readonly GameObject root = new GameObject("luaRoot");
-    readonly LuaManager lua;
+    readonly GameObject app = TestData.StartApp("lua/lua.res/T.lua", Probe);
     readonly LuaBehaviour lb;
 
     public LuaBehaviourTests() {
-        TestData.NewDataPath();
-        lua = TestData.StartLua(root, "T", Probe);
+        Facade.Instance.GetManager<LuaManager>().DoFile("T");
         lb = new GameObject("Panel").AddComponent<LuaBehaviour>();
         Host.Step();
         Log();
@@ -32,8 +30,7 @@ public class LuaBehaviourTests : System.IDisposable {
 
     public void Dispose() {
         Object.Destroy(lb.gameObject);
-        Object.Destroy(root);
-        lua.Close();
+        TestData.StopApp(app);
     }
 
     static string Log() {

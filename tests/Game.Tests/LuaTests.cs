@@ -17,8 +17,7 @@ public class LuaTests {
 
     [Fact]
     public void CallMethodRunsALuaModuleThatCallsBackIntoCSharp() {
-        string data = TestData.NewDataPath();
-        TestData.Bundle(data + "lua/lua.res", "Calc.lua", @"
+        GameObject app = TestData.StartApp("lua/lua.res/Calc.lua", @"
             local helper = require 'UI.Helper'
             Calc = {}
             function Calc.Add(a, b, go)
@@ -28,12 +27,11 @@ public class LuaTests {
             function Calc.Counter()
                 local n = 0
                 return function() n = n + 1; Calc.count = n end
-            end");
-        TestData.Bundle(data + "lua/lua_ui.res", "Helper.lua", "return { twice = function(x) return x * 2 end }");
-        var go = new GameObject("luaProbe");
-        LuaManager lua = TestData.Join<LuaManager>(go);
-        lua.InitStart();
+            end",
+            "lua/lua_ui.res/Helper.lua", "return { twice = function(x) return x * 2 end }");
+        LuaManager lua = Facade.Instance.GetManager<LuaManager>();
         lua.DoFile("Calc");
+        var go = new GameObject("luaProbe");
 
         object[] results = Util.CallMethod("Calc", "Add", 2, 3, go);
         Assert.Equal(new object[] { 10.0, "luaProbe", "2.00KB" }, results);
@@ -45,5 +43,6 @@ public class LuaTests {
         lua.Close();
         Assert.Null(Util.CallMethod("Calc", "Add", 1, 1, go));
         Object.Destroy(go);
+        TestData.StopApp(app);
     }
 }

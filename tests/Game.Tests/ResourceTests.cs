@@ -5,26 +5,23 @@ using UnityEngine;
 using Xunit;
 
 public class ResourceTests : System.IDisposable {
+    readonly GameObject go;
     readonly string res;
-    readonly GameObject go = new GameObject("managers");
     readonly ResourceManager resMgr;
 
     public ResourceTests() {
-        res = TestData.NewDataPath() + "res/";
-        TestData.Bundle(res + "res", "AssetBundleManifest", "a.res: b.res\nb.res: c.res\n");
-        TestData.Bundle(res + "language.english.res", "language.English.txt",
-            "Hello\r\nHola\r\nLine\\nTwo\r\nUno\\nDos\r\nHello\r\nAgain\r\n");
-        foreach (string name in new[] { "a", "b", "c" }) TestData.Bundle(res + name + ".res", name + ".txt", name);
-        TestData.Bundle(res + "storeview.res", "StoreView.prefab", "");
-        TestData.Bundle(res + "bigsmallview.res", "BigSmallView.prefab", "");
-        TestData.Bundle(res + "music.res", "music.ogg", "");
-        TestData.Bundle(res + "theme.res", "theme.ogg", "");
-        resMgr = TestData.Join<ResourceManager>(go);
-        resMgr.Initialize();
+        go = TestData.StartApp("res/res/AssetBundleManifest", "a.res: b.res\nb.res: c.res\n",
+            "res/language.english.res/language.English.txt", "Hello\r\nHola\r\nLine\\nTwo\r\nUno\\nDos\r\nHello\r\nAgain\r\n",
+            "res/a.res/a.txt", "a", "res/b.res/b.txt", "b", "res/c.res/c.txt", "c",
+            "res/storeview.res/StoreView.prefab", "", "res/bigsmallview.res/BigSmallView.prefab", "",
+            "res/music.res/music.ogg", "", "res/theme.res/theme.ogg", "",
+            "lua/lua.res/Probe.lua", "Probe = { count = 0 }\nfunction Probe.Callback() return function() Probe.count = Probe.count + 1 end end\nfunction Probe.Count() return Probe.count end");
+        res = Util.DataPath + "res/";
+        resMgr = go.GetComponent<ResourceManager>();
     }
 
     public void Dispose() {
-        Object.Destroy(go);
+        TestData.StopApp(go);
     }
 
     // True when the bundle file is free, i.e. not held loaded.
@@ -68,19 +65,16 @@ public class ResourceTests : System.IDisposable {
 
     [Fact]
     public void PreloadLoadsBothViewsThenCallsBackOnce() {
-        LuaManager lua = TestData.StartLua(go, "Probe",
-            "Probe = { count = 0 }\nfunction Probe.Callback() return function() Probe.count = Probe.count + 1 end end\nfunction Probe.Count() return Probe.count end");
+        Facade.Instance.GetManager<LuaManager>().DoFile("Probe");
         resMgr.Preload(TestData.Fn("Probe", "Callback"));
         Host.Step(5);
         Assert.Equal(1.0, Util.CallMethod("Probe", "Count")[0]);
         Assert.False(Free("storeview.res") || Free("bigsmallview.res"));
-        lua.Close();
     }
 
     [Fact]
     public void MusicLoopsOneClipAndSwitchesToAnother() {
-        SoundManager sound = TestData.Join<SoundManager>(go);
-        Host.Step();
+        SoundManager sound = go.GetComponent<SoundManager>();
         AudioSource music = go.GetComponent<AudioSource>();
         sound.PlayMusic("music");
         AudioClip clip = music.clip;
@@ -98,13 +92,11 @@ public class ResourceTests : System.IDisposable {
         sound.PlayMusic("music");
         Assert.False(music.isPlaying);
         sound.isPlayMusic = true;
-        Object.Destroy(GameObject.Find("SoundEffect"));
     }
 
     [Fact]
     public void EffectsPlayAsOneShotsAndReloadUnloadedClips() {
-        SoundManager sound = TestData.Join<SoundManager>(go);
-        Host.Step();
+        SoundManager sound = go.GetComponent<SoundManager>();
         GameObject effect = GameObject.Find("SoundEffect");
         sound.PlayEffect("music");
         Assert.True(effect.GetComponent<AudioSource>().isPlaying);
@@ -125,6 +117,5 @@ public class ResourceTests : System.IDisposable {
         sound.PlayOnce("music");
         Assert.Null(GameObject.Find("One shot audio"));
         sound.isPlayEffect = true;
-        Object.Destroy(effect);
     }
 }

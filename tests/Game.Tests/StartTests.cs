@@ -15,40 +15,27 @@ public class StartTests : IDisposable {
         Facade.Instance.RegisterCommand("UpdateComplete", b => messages.Add("complete"));
         Facade.Instance.RegisterCommand("UpdateFailed", b => messages.Add("failed " + ((NotiProgress)b).title));
         Application.logMessageReceived += (text, stack, type) => logs.Add(text);
-        new GameObject("Main Camera").AddComponent<Camera>();
     }
 
-    // The sample package with a view, a game and a pool prefab, packed and started.
+    // The sample package with a view, a game and a pool prefab.
     public StartTests() {
-        string package = Path.Combine(TestData.NewDataPath(), "../package");
-        foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "package"), "*", SearchOption.AllDirectories)) {
-            string target = Path.Combine(package, Path.GetRelativePath(Path.Combine(AppContext.BaseDirectory, "package"), file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
-        foreach (string name in new[] { "LobbyView", "GameView", "Chip" }) {
-            Directory.CreateDirectory(Path.Combine(package, "res", name.ToLower() + ".res"));
-            File.WriteAllText(Path.Combine(package, "res", name.ToLower() + ".res", name + ".prefab"), "");
-        }
-        File.WriteAllText(Path.Combine(package, "lua/lua.res/T.lua"), LuaBehaviourTests.Probe +
-            "\nLobbyView = { Awake = T.rec('awake'), Start = T.rec('start') }");
-        Program.Pack(package, Application.streamingAssetsPath);
-        PlayerPrefs.DeleteKey("com.superpoker.allarix");
-        Start();
-        TestData.StepUntil(() => messages.Contains("complete") && messages[messages.Count - 1].EndsWith(" 100"));
-    }
-
-    void Start() {
         messages.Clear();
         logs.Clear();
+        app = TestData.StartApp("res/lobbyview.res/LobbyView.prefab", "", "res/gameview.res/GameView.prefab", "",
+            "res/chip.res/Chip.prefab", "", "lua/lua.res/T.lua", LuaBehaviourTests.Probe + "\nLobbyView = { Awake = T.rec('awake'), Start = T.rec('start') }");
+        TestData.StepUntil(() => messages[messages.Count - 1].EndsWith(" 100"));
+    }
+
+    void Restart() {
+        TestData.StopApp(app);
+        messages.Clear();
         app = new GameObject("GameManager");
         app.AddComponent<Main>();
         Host.Step(200);
     }
 
     public void Dispose() {
-        UnityEngine.Object.Destroy(app);
-        for (GameObject go; (go = GameObject.Find("SoundEffect")) != null;) UnityEngine.Object.Destroy(go);
+        TestData.StopApp(app);
     }
 
     static string Log() {
@@ -64,15 +51,13 @@ public class StartTests : IDisposable {
         Assert.NotNull(app.GetComponent<ExternCall>());
         Assert.Equal(190, PlayerPrefs.GetInt("com.superpoker.allarix"));
 
-        UnityEngine.Object.Destroy(app);
-        Start();
+        Restart();
         Assert.Equal("检测更新中... 0", messages[0]);
         Assert.Contains("complete", messages);
 
-        UnityEngine.Object.Destroy(app);
         File.WriteAllText(Application.streamingAssetsPath + "/Game.zip", "broken");
         PlayerPrefs.DeleteKey("com.superpoker.allarix");
-        Start();
+        Restart();
         Assert.Equal("游戏加载失败... 50", messages[messages.Count - 1]);
     }
 

@@ -32,14 +32,6 @@ static class TestData {
         }
     }
 
-    public static LuaManager StartLua(GameObject go, string module, string source) {
-        Bundle(Util.DataPath + "lua/lua.res", module + ".lua", source);
-        LuaManager lua = Join<LuaManager>(go);
-        lua.InitStart();
-        lua.DoFile(module);
-        return lua;
-    }
-
     // The first result of a Lua call, as a function.
     public static LuaInterface.LuaFunction Fn(string module, string func, params object[] args) {
         return (LuaInterface.LuaFunction)Util.CallMethod(module, func, args)[0];
@@ -76,9 +68,31 @@ static class TestData {
         return listener;
     }
 
-    public static T Join<T>(GameObject go) where T : Manager {
-        T manager = go.AddComponent<T>();
-        Facade.Instance.AddManager(manager);
-        return manager;
+    // The sample package with files added (path in the package, content ...), packed and started
+    // through the start, as the scene does; it returns once Lua has run the version check.
+    public static GameObject StartApp(params string[] files) {
+        string package = Path.Combine(NewDataPath(), "../package");
+        string sample = Path.Combine(AppContext.BaseDirectory, "package");
+        foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories)) {
+            Write(Path.Combine(package, Path.GetRelativePath(sample, file)), File.ReadAllText(file));
+        }
+        for (int i = 0; i < files.Length; i += 2) Write(Path.Combine(package, files[i]), files[i + 1]);
+        Program.Pack(package, Application.streamingAssetsPath);
+        PlayerPrefs.DeleteKey("com.superpoker.allarix");
+        if (Camera.main == null) new GameObject("Main Camera").AddComponent<Camera>();
+        GameObject app = new GameObject("GameManager");
+        app.AddComponent<Main>();
+        StepUntil(() => app.GetComponent<ExternCall>() != null);
+        return app;
+    }
+
+    static void Write(string file, string text) {
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllText(file, text);
+    }
+
+    public static void StopApp(GameObject app) {
+        UnityEngine.Object.Destroy(app);
+        for (GameObject go; (go = GameObject.Find("SoundEffect")) != null;) UnityEngine.Object.Destroy(go);
     }
 }

@@ -6,12 +6,10 @@ using UnityEngine.Advertisements;
 using Xunit;
 
 public class VideoAdsTests : IDisposable {
-    readonly GameObject app = new GameObject("app");
-    readonly LuaManager lua;
+    readonly GameObject app = TestData.StartApp("lua/lua.res/T.lua", LuaBehaviourTests.Probe);
 
     public VideoAdsTests() {
-        TestData.NewDataPath();
-        lua = TestData.StartLua(app, "T", LuaBehaviourTests.Probe);
+        Facade.Instance.GetManager<LuaManager>().DoFile("T");
         RewardedVideoAd.Fills.Clear();
         RewardedVideoAd.WatchToEnd = true;
         Advertisement.State = PlacementState.NotAvailable;
@@ -21,8 +19,7 @@ public class VideoAdsTests : IDisposable {
 
     public void Dispose() {
         UnityEngine.Object.Destroy(GameObject.Find("VideoAds"));
-        UnityEngine.Object.Destroy(app);
-        lua.Close();
+        TestData.StopApp(app);
     }
 
     static string Create() {
