@@ -66,7 +66,7 @@ namespace UnityEngine {
                 asset = new AudioClip();
             } else if (type == typeof(AssetBundleManifest)) {
                 asset = new AssetBundleManifest(new TextAsset(bytes).text);
-            } else if (type == typeof(TextAsset) || type == typeof(Object)) {
+            } else if (type == typeof(TextAsset)) {
                 asset = new TextAsset(bytes);
             } else {
                 return null;
