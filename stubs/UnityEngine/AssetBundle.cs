@@ -1,6 +1,7 @@
 // Stand-in for Unity's AssetBundle and the assets made from it (Unity is not here). A bundle file
 // is, in this stand-in's own plain format, a zip whose entries are its assets; an asset is found
-// by its entry name, with or without the extension, ignoring case.
+// by its entry name, with or without the extension, ignoring case. As in Unity, loading a bundle
+// reads only its header (the zip's entry list); an asset is read from the file when it is loaded.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,7 +10,6 @@ using System.IO.Compression;
 namespace UnityEngine {
     public class AssetBundle : Object {
         static readonly HashSet<string> open = new HashSet<string>();
-        readonly Dictionary<string, byte[]> entries = new Dictionary<string, byte[]>();
         readonly List<Object> loaded = new List<Object>();
         string path;
 
@@ -23,17 +23,15 @@ namespace UnityEngine {
                 Debug.LogError("The AssetBundle '" + path + "' can't be loaded because another AssetBundle with the same files is already loaded.");
                 return null;
             }
+            try {
+                ZipFile.OpenRead(full).Dispose();
+            } catch (InvalidDataException) {
+                Debug.LogError("Unable to read header from archive file: " + path);
+                return null;
+            }
             AssetBundle bundle = new AssetBundle();
             bundle.path = full;
             bundle.name = Path.GetFileName(full);
-            using (ZipArchive zip = ZipFile.OpenRead(full)) {
-                foreach (ZipArchiveEntry e in zip.Entries) {
-                    using (var ms = new MemoryStream()) {
-                        using (Stream s = e.Open()) s.CopyTo(ms);
-                        bundle.entries[e.FullName] = ms.ToArray();
-                    }
-                }
-            }
             open.Add(full);
             return bundle;
         }
@@ -44,13 +42,16 @@ namespace UnityEngine {
 
         public Object LoadAsset(string name, Type type) {
             if (destroyed) return null;
-            foreach (var pair in entries) {
-                string entry = pair.Key;
-                string bare = Path.GetFileNameWithoutExtension(entry);
-                if (!string.Equals(entry, name, StringComparison.OrdinalIgnoreCase) && !string.Equals(bare, name, StringComparison.OrdinalIgnoreCase)) continue;
-                Object asset = Make(bare, pair.Value, type);
-                if ((object)asset != null) loaded.Add(asset);
-                return asset;
+            using (ZipArchive zip = ZipFile.OpenRead(path)) {
+                foreach (ZipArchiveEntry e in zip.Entries) {
+                    string bare = Path.GetFileNameWithoutExtension(e.FullName);
+                    if (!string.Equals(e.FullName, name, StringComparison.OrdinalIgnoreCase) && !string.Equals(bare, name, StringComparison.OrdinalIgnoreCase)) continue;
+                    var ms = new MemoryStream();
+                    using (Stream s = e.Open()) s.CopyTo(ms);
+                    Object asset = Make(bare, ms.ToArray(), type);
+                    if ((object)asset != null) loaded.Add(asset);
+                    return asset;
+                }
             }
             return null;
         }

@@ -17,12 +17,12 @@ public class StartTests : IDisposable {
         Application.logMessageReceived += (text, stack, type) => logs.Add(text);
     }
 
-    // The sample package with a view, a game and a pool prefab.
+    // The sample package with a view, a game, a pool prefab and a stray file among the Lua bundles.
     public StartTests() {
         messages.Clear();
         logs.Clear();
         app = TestData.StartApp("res/lobbyview.res/LobbyView.prefab", "", "res/gameview.res/GameView.prefab", "",
-            "res/chip.res/Chip.prefab", "", "lua/lua.res/T.lua", LuaBehaviourTests.Probe + "\nLobbyView = { Awake = T.rec('awake'), Start = T.rec('start') }");
+            "res/chip.res/Chip.prefab", "", "lua/notes.txt", "no bundle", "lua/lua.res/T.lua", LuaBehaviourTests.Probe + "\nLobbyView = { Awake = T.rec('awake'), Start = T.rec('start') }");
         TestData.StepUntil(() => messages[messages.Count - 1].EndsWith(" 100"));
     }
 
@@ -75,8 +75,10 @@ public class StartTests : IDisposable {
     [Fact]
     public void DownloadResourceUnpacksAndRunsTheVersionCheckAgain() {
         var bodies = new List<string>();
-        string url;
-        byte[] zip = File.ReadAllBytes(Application.streamingAssetsPath + "/Game.zip");
+        string url, package = Util.DataPath + "../package/", version = package + "lua/lua.res/AppVersion.lua";
+        File.WriteAllText(version, File.ReadAllText(version).Replace("OnVersion\")", "OnVersion v2\")"));
+        Program.Pack(package, package + "../update");
+        byte[] zip = File.ReadAllBytes(package + "../update/Game.zip");
         var server = TestData.Serve(zip, bodies, out url);
         File.Delete(Util.DataPath + "Game.txt");
         messages.Clear();
@@ -85,7 +87,7 @@ public class StartTests : IDisposable {
         TestData.StepUntil(() => messages.Contains("complete"));
         Assert.Contains("0B/" + Util.FormatSize(zip.Length), messages[11]);
         Assert.True(File.Exists(Util.DataPath + "Game.txt"));
-        Assert.Contains("AppVersion.OnVersion", logs);
+        Assert.Contains("AppVersion.OnVersion v2", logs);
         server.Stop();
 
         messages.Clear();
