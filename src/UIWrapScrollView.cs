@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Its children are item slots, one itemSize apart downward; each shows one data index below
-/// maxIndex.
+/// maxIndex. As the panel above scrolls, the slots are reused for the items in view.
 /// </summary>
 public class UIWrapScrollView : MonoBehaviour {
     public delegate void OnInitializeItem(GameObject go, int realIndex);
@@ -13,9 +13,23 @@ public class UIWrapScrollView : MonoBehaviour {
     private int firstIndex;
 
     public void ResetChildPositions() {
-        firstIndex = 0;
+        MoveItems(0);
+    }
+
+    // The UIPanel above scrolls the content: its clipOffset.y goes down by itemSize for each item.
+    void Update() {
+        UIPanel panel = GetComponentInParent<UIPanel>();
+        if (panel == null) return;
+        int first = (int)System.Math.Floor(-panel.clipOffset.y / itemSize);
+        first = System.Math.Max(0, System.Math.Min(first, maxIndex - transform.childCount));
+        if (first != firstIndex) MoveItems(first);
+    }
+
+    // The slots are placed at the items from first on, in view.
+    void MoveItems(int first) {
+        firstIndex = first;
         for (int i = 0; i < transform.childCount; i++) {
-            transform.GetChild(i).localPosition = new Vector3(0, -i * itemSize, 0);
+            transform.GetChild(i).localPosition = new Vector3(0, -(first + i) * itemSize, 0);
         }
         UpdateItems();
     }

@@ -285,5 +285,19 @@ public class LuaBehaviourTests : System.IDisposable {
         Assert.Equal("fill,s0,0", Log());
         lb.UpdateItems(list);
         Assert.Equal("fill,s0,0", Log());
+
+        GameObject slot2 = Child(list, "s2");
+        go.AddComponent<UIPanel>();
+        lb.SetWrapScrollMaxIndex(list, 6);
+        lb.PlayScroll(go, new Vector3(0, 200, 0));
+        Host.Step(60);
+        Assert.EndsWith("fill,s0,2;fill,s1,3;fill,s2,4", Log());
+        Assert.Equal(-400f, slot2.transform.localPosition.y);
+        lb.PlayScroll(go, new Vector3(0, 1000, 0));
+        Host.Step(60);
+        Assert.Equal("fill,s0,3;fill,s1,4;fill,s2,5", Log());
+        lb.ResetWrapScrollPosition(list);
+        Assert.Equal(-200f, slot2.transform.localPosition.y);
+        Assert.Equal("fill,s0,0;fill,s1,1;fill,s2,2", Log());
     }
 }
