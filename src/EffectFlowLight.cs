@@ -29,7 +29,7 @@ public class EffectFlowLight : MonoBehaviour
     void Awake()
     {
 		// A copy, so changing properties does not affect other widgets that share flowLightMat.
-		Material mat = new Material (flowLightMat);
+		Material mat = flowLightMat != null ? new Material (flowLightMat) : null;
         UISprite sprite = gameObject.GetComponent<UISprite>();
         if (sprite != null)
         {
@@ -64,7 +64,7 @@ public class EffectFlowLight : MonoBehaviour
         else
         {
             UITexture texture = gameObject.GetComponent<UITexture>();
-            if (texture != null)
+            if (texture != null && mat != null)
             {
                 mat.mainTexture = texture.mainTexture;
                 texture.material = mat;

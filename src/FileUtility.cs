@@ -26,10 +26,14 @@ static public class FileUtility {
         }
         ZipOutputStream outputStream;
         outputStream = new ZipOutputStream(File.Create(outputPath));
-        outputStream.SetLevel(9);
-        CreateZip(inputPath, outputStream, "", filter);
-        outputStream.Finish();
-        outputStream.Close();
+        try {
+            outputStream.SetLevel(9);
+            CreateZip(inputPath, outputStream, "", filter);
+            outputStream.Finish();
+        }
+        finally {
+            outputStream.Close();
+        }
     }
 
     private static void CreateZip(string inputPath, ZipOutputStream zipOutputStream, string entryPath = "", params string[] filter) {
@@ -83,6 +87,7 @@ static public class FileUtility {
                         Directory.CreateDirectory(filePath);
                         continue;
                     }
+                    Directory.CreateDirectory(Path.GetDirectoryName(filePath));
                     using (var unzipFileStream = File.Create(filePath)) {
                         byte[] buffer = new byte[1024];
                         while (true) {

@@ -46,6 +46,8 @@ public class UIVideoAds : MonoBehaviour, IAdsState
                 unityAds.LoadAds();
                 break;
             case AdsType.UnityAds:
+                // A failed show of the loaded UnityAds video frees the slot for AppLovin.
+                if (loadedAds == AdsType.UnityAds) loadedAds = AdsType.Nothing;
                 applovin.LoadAds();
                 break;
             case AdsType.Applovin:
@@ -156,21 +158,28 @@ public class UIVideoAds : MonoBehaviour, IAdsState
     public void PlayAds()
     {
         Util.Log(">>>ads start play ads:" + loadedAds);
+        bool played = true;
         switch (loadedAds)
         {
             case AdsType.Facebook:
-                facebook.PlayAds();
+                played = facebook.PlayAds();
                 break;
             case AdsType.UnityAds:
-                unityAds.PlayAds();
+                played = unityAds.PlayAds();
                 break;
             case AdsType.Applovin:
-                applovin.PlayAds();
+                played = applovin.PlayAds();
                 break;
             default:
                 // Nothing loaded yet, so the script is told loading is still in progress.
                 DoCallback(Ads_Loading, loadedAds);
                 break;
+        }
+        // The loaded video is no longer ready: the script gets an error, as when nothing loads.
+        if (!played)
+        {
+            DoCallback(Ads_Error, loadedAds);
+            StopVideoAds();
         }
     }
 

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using LuaFramework;
@@ -49,8 +50,7 @@ public class UnityAds : IAdsVideo
     public void LoadAds()
     {
         Initialize();
-        // Only the load state is checked; no load is requested here, so Waiting does not report
-        // again when ready.
+        // Only the load state is checked; while it is Waiting, it is checked again each frame.
         PlacementState state = Advertisement.GetPlacementState();
         Util.Log(">>>ads: UnityAds load state:" + state);
         switch (state)
@@ -62,11 +62,21 @@ public class UnityAds : IAdsVideo
                 break;
             case PlacementState.Waiting:
                 adsHandler.OnAdsLoading(adsType);
+                gameObject.GetComponent<MonoBehaviour>().StartCoroutine(LoadWhenNotWaiting());
                 break;
             case PlacementState.Ready:
                 adsHandler.OnAdsLoaded(adsType);
                 break;
         }
+    }
+
+    IEnumerator LoadWhenNotWaiting()
+    {
+        while (Advertisement.GetPlacementState() == PlacementState.Waiting)
+        {
+            yield return null;
+        }
+        LoadAds();
     }
 
     public bool PlayAds()

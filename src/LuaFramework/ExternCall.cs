@@ -192,6 +192,10 @@ namespace LuaFramework {
                         }
                     });
                 }
+                else {
+                    Util.LogError("Failed to Initialize the Facebook SDK");
+                    func.Call(null);
+                }
             });
         }
 
@@ -223,6 +227,10 @@ namespace LuaFramework {
                             func.Call(FB_Success, result.RawResult);
                         }
                     });
+                }
+                else {
+                    Util.LogError("Failed to Initialize the Facebook SDK");
+                    func.Call(Init_Failed, "Init FB failed!");
                 }
             });
         }
@@ -420,7 +428,7 @@ namespace LuaFramework {
         public static void LogAFPurchase(float purchase, string currency) {
             var parameters = new Dictionary<string, string>();
             parameters.Add("af_currency", currency);
-            parameters.Add("af_revenue", purchase.ToString());
+            parameters.Add("af_revenue", purchase.ToString(System.Globalization.CultureInfo.InvariantCulture));
             parameters.Add("af_quantity", "1");
             AppsFlyer.trackRichEvent("af_purchase", parameters);
         }
@@ -469,7 +477,7 @@ namespace LuaFramework {
             byte[] bytes = Encoding.Default.GetBytes(data);
             string param = Convert.ToBase64String(bytes);
             var sign = Util.md5(AppConst.ReportKey + param);
-            _instance.StartCoroutine(DoEvent(sign, data));
+            _instance.StartCoroutine(DoEvent(sign, param));
         }
 
         static System.Collections.IEnumerator DoEvent(string sign, string data) {

@@ -188,6 +188,7 @@ namespace LuaFramework {
         }
         
         IEnumerator LoadPrefabAsync(string name) {
+            if (prefabs.ContainsKey(name)) yield break;
             AssetBundle bundle = ResManager.LoadBundle(name);
             AssetBundleRequest request = bundle.LoadAssetAsync(name, typeof(GameObject));
             yield return request;

@@ -34,6 +34,9 @@ public class EffectFlowLightTests {
         Assert.Equal(10f, mat.GetFloat("_Angle"));
         Assert.Equal(1f, mat.GetFloat("_IsAdditive"));
         Assert.Equal(0f, shared.GetFloat("_WidthRate"));
+        go.AddComponent<EffectFlowLight>();     // Awake before its flowLightMat is set
+        Assert.Same(mat, sprite.material);
+        Assert.Equal(2, sprite.onRender.GetInvocationList().Length);
         Object.Destroy(go);
     }
 

@@ -137,7 +137,8 @@ public class ExternCallTests : IDisposable {
         Assert.Equal(2, bodies.Count);
         string data = "YOUR_PLATFORM_ID-42-boom";
         Assert.Contains("sign=" + Util.md5(AppConst.ReportErrorKey + data) + "&data=" + Uri.EscapeDataString(data), bodies);
-        Assert.Contains("sign=" + Util.md5(AppConst.ReportKey + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("login"))) + "&data=login", bodies);
+        string param = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("login"));
+        Assert.Contains("sign=" + Util.md5(AppConst.ReportKey + param) + "&data=" + Uri.EscapeDataString(param), bodies);
         server.Stop();
 
         var errors = new List<string>();

@@ -24,6 +24,9 @@ public class FileUtilityTests : IDisposable {
         Assert.Equal("A", File.ReadAllText(Path.Combine(dir, "out/a.txt")));
         Assert.Equal("B", File.ReadAllText(Path.Combine(dir, "out/sub/b.lua")));
         Assert.False(File.Exists(Path.Combine(dir, "out/sub/c.meta")));
+        using (var zs = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(File.Create(zip)))
+            zs.PutNextEntry(new ICSharpCode.SharpZipLib.Zip.ZipEntry("d/e.txt"));   // no entry for d/
+        Assert.True(FileUtility.Decompress(zip, Path.Combine(dir, "out")));
     }
 
     [Fact]

@@ -70,6 +70,11 @@ public class ResourceTests : System.IDisposable {
         Host.Step(5);
         Assert.Equal(1.0, Util.CallMethod("Probe", "Count")[0]);
         Assert.False(Free("storeview.res") || Free("bigsmallview.res"));
+        resMgr.Preload(TestData.Fn("Probe", "Callback"));   // the views are loaded already
+        Host.Step(5);
+        Assert.Equal(2.0, Util.CallMethod("Probe", "Count")[0]);
+        resMgr.UnloadAsset("StoreView", true);
+        Assert.True(Free("storeview.res"));
     }
 
     [Fact]

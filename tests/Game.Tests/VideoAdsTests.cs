@@ -42,10 +42,8 @@ public class VideoAdsTests : IDisposable {
         Assert.Equal("ads,1,0", Play());
         Advertisement.State = PlacementState.Ready;
         Assert.Equal("", Create());            // a load started less than 60 s ago
-        Host.FrameTime = 61;
-        Host.Step();
-        Host.FrameTime = 0.02f;
-        Assert.Equal("ads,3,2", Create());
+        Host.Step();                           // the waiting placement is asked again
+        Assert.Equal("ads,3,2;ads,3,2", Create());
         Assert.Equal("ads,3,2", Create());     // loaded: answers at once
         UIVideoAds.StopVideoAds();
         Assert.Equal("", Play());
@@ -75,11 +73,15 @@ public class VideoAdsTests : IDisposable {
         Advertisement.Result = ShowResult.Skipped;
         Assert.Equal("ads,3,2", Create());
         Assert.Equal("ads,4,2", Play());
+        Assert.Equal("ads,3,2", Create());
+        Advertisement.State = PlacementState.NotAvailable;
+        Assert.Equal("ads,2,2", Play());     // no longer ready
+        Advertisement.State = PlacementState.Ready;
 
         Advertisement.Result = ShowResult.Failed;
         AppLovin.HasFill = true;
         Create();
-        Play();     // a failed show goes on to AppLovin
+        Assert.Equal("ads,3,3", Play());     // a failed show goes on to AppLovin
         Assert.True(AppLovin.IsIncentInterstitialReady());
 
         UIVideoAds.StopVideoAds();
