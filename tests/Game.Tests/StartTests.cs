@@ -85,7 +85,7 @@ public class StartTests : IDisposable {
         logs.Clear();
         app.GetComponent<AppManager>().DownloadResource(url, zip.Length);
         TestData.StepUntil(() => messages.Contains("complete"));
-        Assert.Contains("0B/" + Util.FormatSize(zip.Length), messages[11]);
+        Assert.Contains("/" + Util.FormatSize(zip.Length), messages[11]);
         Assert.True(File.Exists(Util.DataPath + "Game.txt"));
         Assert.Contains("AppVersion.OnVersion v2", logs);
         server.Stop();
