@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Collections;
 using UnityEngine;
@@ -30,7 +29,7 @@ namespace LuaFramework {
             filesName = string.Format("{0}.txt", AppConst.AppPrefix);
             
                   //包内资源的版本
-            versionCode = Convert.ToInt32("190");
+            versionCode = 190;
             
                   //玩家本地存取的资源版本,用于对比是否需要解压资源
             currentCode = PlayerPrefs.GetInt("com.superpoker.allarix", 0);
