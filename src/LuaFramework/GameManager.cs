@@ -47,7 +47,7 @@ namespace LuaFramework {
             }
             yield return new WaitForEndOfFrame();
 
-            GameObject go = Instantiate(prefab) as GameObject;
+            GameObject go = Instantiate(prefab);
             go.name = name;
             go.transform.parent = Parent;
             go.transform.localScale = Vector3.one;
@@ -96,7 +96,7 @@ namespace LuaFramework {
                 yield break;
             }
 
-            GameObject go = GameObject.Instantiate(prefab) as GameObject;
+            GameObject go = GameObject.Instantiate(prefab);
             go.name = name;
             go.transform.parent = parent;
             go.transform.localScale = Vector3.one;

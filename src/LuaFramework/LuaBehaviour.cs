@@ -116,7 +116,7 @@ namespace LuaFramework {
                 uitweenAnimation = go.AddComponent<UIPlayTween>();
             }
             if (func != null) {
-                EventDelegate.Add(uitweenAnimation.onFinished, new EventDelegate.Callback(func.CallOnce), true);
+                EventDelegate.Add(uitweenAnimation.onFinished, func.CallOnce, true);
             }
             uitweenAnimation.Play(forward);
         }
@@ -146,7 +146,7 @@ namespace LuaFramework {
             }
             uitweenAnimation.tweenGroup = group;
             if (func != null) {
-                EventDelegate.Add(uitweenAnimation.onFinished, new EventDelegate.Callback(func.CallOnce), true);
+                EventDelegate.Add(uitweenAnimation.onFinished, func.CallOnce, true);
             }
             uitweenAnimation.Play(forward);
         }
