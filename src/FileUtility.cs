@@ -24,8 +24,7 @@ static public class FileUtility {
         if (File.Exists(outputPath)) {
             File.Delete(outputPath);
         }
-        ZipOutputStream outputStream;
-        outputStream = new ZipOutputStream(File.Create(outputPath));
+        ZipOutputStream outputStream = new ZipOutputStream(File.Create(outputPath));
         try {
             outputStream.SetLevel(9);
             CreateZip(inputPath, outputStream, "", filter);

@@ -358,15 +358,11 @@ namespace LuaFramework {
         }
 
         public static string GetUUID() {
-            string uuid = SystemInfo.deviceUniqueIdentifier;
-            uuid = Call<string>("getUUID");
-            return uuid;
+            return Call<string>("getUUID");
         }
 
         public static string GetIMSI() {
-            string imsi = string.Empty;
-            imsi = Call<string>("getIMSI");
-            return imsi;
+            return Call<string>("getIMSI");
         }
 
         public static void OpenFacebook(string url) {
@@ -395,8 +391,7 @@ namespace LuaFramework {
         }
 
         public static string GetIPAddress(string host) {
-            string ip = host + "&&ipv4";
-            return ip;
+            return host + "&&ipv4";
         }
 
         public static void LogEvent(string eventName, string eventKey, string eventValue) {

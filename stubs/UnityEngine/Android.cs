@@ -1,5 +1,5 @@
 // Stand-in for the Android device that Unity's AndroidJavaClass and AndroidJavaObject reach, and
-// for SystemInfo and ScreenCapture (Unity and the device are not here). Every call is kept in
+// for ScreenCapture (Unity and the device are not here). Every call is kept in
 // Calls ("object:method(args)"); a call for an object gives a new stand-in object named after
 // the call; other answers are their default. Nothing is ever paid.
 using System;
@@ -36,10 +36,6 @@ namespace UnityEngine {
         public T GetStatic<T>(string fieldName) {
             return Answer<T>(fieldName, new object[0]);
         }
-    }
-
-    public static class SystemInfo {
-        public static readonly string deviceUniqueIdentifier = Guid.NewGuid().ToString("N");
     }
 
     public static class ScreenCapture {
