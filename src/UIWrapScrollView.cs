@@ -48,7 +48,7 @@ public class UIWrapScrollView : MonoBehaviour {
     /// <summary>
     /// Removes the index the item shows; the later ones move up a slot.
     /// </summary>
-    public void DelteItem(Transform item) {
+    public void DeleteItem(Transform item) {
         for (Transform t = item; t != null; t = t.parent) {
             if (t.parent == transform) {
                 maxIndex--;

@@ -284,8 +284,8 @@ namespace LuaFramework {
             jo.Call(methodName, args);
         }
 
-        private static void CallMgr(string mgrGeter, string mgrMethod, params object[] args) {
-            AndroidJavaObject mgrObj = Call<AndroidJavaObject>(mgrGeter);
+        private static void CallMgr(string mgrGetter, string mgrMethod, params object[] args) {
+            AndroidJavaObject mgrObj = Call<AndroidJavaObject>(mgrGetter);
             mgrObj.Call(mgrMethod, args);            
         }
 

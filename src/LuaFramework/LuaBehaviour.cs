@@ -595,7 +595,7 @@ namespace LuaFramework {
         public void DeleteWrapScrollItem(GameObject go) {
             UIWrapScrollView uiWrapContent = go.GetComponentInParent<UIWrapScrollView>();
             if (uiWrapContent != null) {
-                uiWrapContent.DelteItem(go.transform);
+                uiWrapContent.DeleteItem(go.transform);
             }
         }
         //更新UIWrapScrollView的布局

@@ -44,8 +44,8 @@ namespace LuaFramework {
             
             string[] dependences = manifest.GetAllDependencies(bundleName);
             
-            foreach (string parentPanel in dependences) {
-                LoadBundleRef(parentPanel);
+            foreach (string dependence in dependences) {
+                LoadBundleRef(dependence);
             }
             
             //string[] dependences是这次加载的包所涉及所有的包,但只有包不存在时第一次加载
@@ -75,9 +75,9 @@ namespace LuaFramework {
 
         void UnloadBundleRef(string bundleName) {
             string[] dependences = manifest.GetAllDependencies(bundleName);
-            foreach (string parentPanel in dependences)
+            foreach (string dependence in dependences)
             {
-                UnloadBundleRef(parentPanel);
+                UnloadBundleRef(dependence);
             }
 
             refCount[bundleName]--;
