@@ -9,8 +9,4 @@ public class TweenArgs
     public float delay;
     public Vector3 target = Vector3.zero;
     public int ease = 1;
-    public TweenArgs()
-    {
-
-    }
 }

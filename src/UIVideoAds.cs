@@ -26,10 +26,6 @@ public class UIVideoAds : MonoBehaviour, IAdsState
 
     private static UIVideoAds instance;
 
-    public UIVideoAds()
-    {
-    }
-
     public void OnAdsLoading(AdsType ads)
     {
         Util.Log(">>>ads OnAdsLoading:" + ads);
